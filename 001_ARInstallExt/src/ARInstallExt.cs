@@ -1,0 +1,167 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Configuration.Install;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using Microsoft.Win32;
+
+internal partial class Module
+{
+	public static unsafe void GetProgramFilesFolder(sbyte* path)
+	{
+		// The numbers passed select which system folder is returned; the buffer must hold a full
+		// path.
+		GetSpecialFilesFolder(path, 2);
+	}
+
+	public static unsafe void GetCommonFilesFolder(sbyte* path)
+	{
+		GetSpecialFilesFolder(path, 43);
+	}
+}
+
+namespace ARInstallExt
+{
+	/// <summary>
+	/// Summary description for ARInstaller.
+	/// </summary>
+	[RunInstaller(true)]
+	public partial class ARInstaller : System.Configuration.Install.Installer
+	{
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.Container components = null;
+
+		public ARInstaller()
+		
+		{
+			// This call is required by the Designer.
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// The base commit must finish before the cache build runs, so it sees the completed
+		/// install.
+		/// </summary>
+		public override void Commit(IDictionary savedState)
+		{
+			base.Commit (savedState);
+
+			//	The installer is complete, build the GAC if required
+			GACBuildProvider(true);
+		}
+
+		public void RegisterAssembly(string path)
+		{
+			Assembly asm = null;
+
+			if (File.Exists(path))
+			{
+				RegistrationServices regSrv = new RegistrationServices();
+				try
+				{
+					// A file that cannot be loaded as an assembly ends registration quietly rather
+					// than failing the install.
+					asm = Assembly.LoadFile(path);
+				}
+				catch (Exception)
+				{
+					return;
+				}
+
+				// SetCodeBase records the file's path, so the assembly need not be in the global
+				// cache to be found.
+				if (asm != null)
+					regSrv.RegisterAssembly(asm, AssemblyRegistrationFlags.SetCodeBase);
+
+			}
+
+
+		}
+		public void UnregisterAssembly(string path)
+		{			
+			Assembly	asm = null;
+
+			if (File.Exists(path))
+			{
+				RegistrationServices regSrv = new RegistrationServices();
+				try
+				{
+					asm = Assembly.LoadFile(path);
+				}
+				
+				catch (Exception)
+				{
+					return;
+				}
+
+				if (asm != null)
+					regSrv.UnregisterAssembly(asm);
+			}
+		}
+
+		/// <summary>
+		/// Any failure, such as a locked or unreadable file, is swallowed, leaving the file as it
+		/// was unless the rewrite had already begun.
+		/// </summary>
+		public void ModifyVSDIR(string fileName, string oldGuid, string newGuid)
+		{
+			try
+			{
+				if (File.Exists(fileName))
+				{
+					StreamReader  sr	= new StreamReader(fileName);
+					if (sr != null)
+					{
+						string line 		= sr.ReadLine();
+						// Only the first line is read and the file is closed before rewriting, so
+						// any later lines are lost when the file is recreated.
+						sr.Close();  // we're done with our reader, close the file
+
+						if (line != null)
+						{
+							line = line.Replace(oldGuid, newGuid);
+							if (line != null)
+							{
+								StreamWriter sw	= File.CreateText(fileName);
+								if (sw != null)
+								{
+									sw.WriteLine(line);
+									sw.Close();
+								}
+							}
+
+						}
+
+
+					}
+
+				}
+
+			}
+			catch (Exception)
+			{
+
+			}
+
+		}
+
+
+
+		#region Component Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify 
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		
+		{
+			this.components = new System.ComponentModel.Container();
+		}
+		#endregion
+	}
+
+}
