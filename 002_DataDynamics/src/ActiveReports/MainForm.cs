@@ -184,9 +184,10 @@ namespace DataDynamics.ActiveReports
                 installed = CheckMenuItems(commonProgramsFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
                 if(installed == false)
                 {
-                    treeNodeAr2.Nodes.Remove(nodeTemp);
+                    treeNodeAr1.Nodes.Remove(nodeTemp);
                 }
             }
+            arnet1StartMenuInstalled = installed;
 
             nodeTemp = treeNodeAr2.Nodes.Add("Menu Items");
             nodeTemp.SelectedImageIndex = nodeTemp.ImageIndex = (int) TreeIcons.MenuItems;
@@ -200,6 +201,7 @@ namespace DataDynamics.ActiveReports
                     treeNodeAr2.Nodes.Remove(nodeTemp);
                 }
             }
+            arnet2StartMenuInstalled = installed;
 
             bool registryInstalled = false;
 
@@ -243,6 +245,7 @@ namespace DataDynamics.ActiveReports
             {
                 treeNodeAr1.Nodes.Remove(registryNode);
             }
+            arnet1RegInstalled = registryInstalled;
             
             registryInstalled = false;
             registryNode = treeNodeAr2.Nodes.Add("Registry");
@@ -258,7 +261,7 @@ namespace DataDynamics.ActiveReports
             installed = CheckRegistryLocalMachine(regLocalKey, regLocalMachine);
             if(installed == false)
             {
-                treeNodeAr2.Nodes.Remove(regLocalMachine);
+                registryNode.Nodes.Remove(regLocalMachine);
             }
             else
             {
@@ -274,7 +277,7 @@ namespace DataDynamics.ActiveReports
             installed = CheckRegistryCurrentUser(regCUKey, regCU);
             if(installed == false)
             {
-                treeNodeAr2.Nodes.Remove(regCU);
+                registryNode.Nodes.Remove(regCU);
             }
             else
             {
@@ -283,8 +286,9 @@ namespace DataDynamics.ActiveReports
 
             if(registryInstalled == false)
             {
-                treeNodeAr1.Nodes.Remove(registryNode);
+                treeNodeAr2.Nodes.Remove(registryNode);
             }
+            arnet2RegInstalled = registryInstalled;
 
             TreeNode arInstalled;
 
@@ -517,11 +521,13 @@ namespace DataDynamics.ActiveReports
             // 
             this.miRegisterDesigner.Index = 0;
             this.miRegisterDesigner.Text = "Register Designer";
+            this.miRegisterDesigner.Click += new System.EventHandler(this.miRegisterDesigner_Click);
             // 
             // miUnregisterDesigner
             // 
             this.miUnregisterDesigner.Index = 1;
             this.miUnregisterDesigner.Text = "Unregister Designer";
+            this.miUnregisterDesigner.Click += new System.EventHandler(this.miUnregisterDesigner_Click);
             // 
             // splitter1
             // 
@@ -538,6 +544,7 @@ namespace DataDynamics.ActiveReports
             this.installedTree.Name = "installedTree";
             this.installedTree.Size = new System.Drawing.Size(280, 232);
             this.installedTree.TabIndex = 12;
+            this.installedTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.installedTree_MouseDown);
             // 
             // statusBar
             // 
@@ -1443,6 +1450,16 @@ namespace DataDynamics.ActiveReports
         private void miChangeProjectReferences_Click(object sender, System.EventArgs e)
         {
             this.ChangeProjectReferences();
+        }
+
+        private void miRegisterDesigner_Click(object sender, System.EventArgs e)
+        {
+            this.RegisterDesigner(installedTree.SelectedNode == treeNodeAr1 ? ArVersion.Version1 : ArVersion.Version2);
+        }
+
+        private void miUnregisterDesigner_Click(object sender, System.EventArgs e)
+        {
+            this.UnregisterDesigner();
         }
     }
 }
