@@ -67,7 +67,7 @@ public class MainFormTests : IDisposable
     public void OptionsSwitchesTheCheckToTheExperimentalHive()
     {
         sandbox.InstallVersion2();
-        string ide = sandbox.InstallVisualStudio(@"Software\Microsoft\VisualStudio\7.1Exp\");
+        string ide = sandbox.InstallVisualStudio(Sandbox.Hive.Replace("7.1", "7.1Exp"));
         foreach(string items in Sandbox.ProjectItemFolders)
             File.WriteAllText(ide + "../../" + items + "/ActiveReports.vsdir", "New Report.rpx|" + Sandbox.Guid2 + "|Report\r\n");
 

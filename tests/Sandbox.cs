@@ -115,7 +115,9 @@ public class Sandbox : IDisposable
 
     public static T Field<T>(object owner, string name)
     {
-        return (T) owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        for(Type type = owner.GetType(); ; type = type.BaseType)
+            if(type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance) != null)
+                return (T) type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
     public static object Call(object owner, string name, params object[] arguments)
@@ -159,10 +161,28 @@ public class Sandbox : IDisposable
 
     public void Dispose()
     {
-        Registry.LocalMachine.DeleteSubKeyTree("Software", false);
-        Registry.CurrentUser.DeleteSubKeyTree(@"Software\Data Dynamics", false);
+        DeleteTree(Registry.LocalMachine, Hive);
+        DeleteTree(Registry.LocalMachine, Hive.Replace("7.1", "7.1Exp"));
+        DeleteTree(Registry.LocalMachine, "Software");
+        DeleteTree(Registry.CurrentUser, @"Software\Data Dynamics");
         foreach(string name in Registry.ClassesRoot.GetSubKeyNames())
-            Registry.ClassesRoot.DeleteSubKeyTree(name);
+            DeleteTree(Registry.ClassesRoot, name);
         Directory.Delete(Root, true);
+    }
+
+    /// <summary>
+    /// Leaves first, each by the name that it was opened with (a trailing backslash makes another
+    /// name): Mono keeps a cached handle for every name, which would later write to a deleted folder.
+    /// </summary>
+    private static void DeleteTree(RegistryKey parent, string name)
+    {
+        using(RegistryKey key = parent.OpenSubKey(name, true))
+        {
+            if(key == null)
+                return;
+            foreach(string subKey in key.GetSubKeyNames())
+                DeleteTree(key, subKey);
+        }
+        parent.DeleteSubKey(name);
     }
 }
