@@ -97,13 +97,20 @@ public class SwitchTests : IDisposable
         ContextMenu menu = (ContextMenu) item.Parent;
         ThreadPool.QueueUserWorkItem(delegate
         {
-            while((bool) tree.Invoke((Func<bool>) delegate { Control popup = Sandbox.Field<Control>(menu, "Wnd"); return popup == null || !popup.Visible; }))
-                Thread.Sleep(50);
-            tree.BeginInvoke((MethodInvoker) delegate
+            try
             {
-                Sandbox.Call(menu, "Hide");
-                item.PerformClick();
-            });
+                while((bool) tree.Invoke((Func<bool>) delegate { Control popup = Sandbox.Field<Control>(menu, "Wnd"); return popup == null || !popup.Visible; }))
+                    Thread.Sleep(50);
+                tree.BeginInvoke((MethodInvoker) delegate
+                {
+                    Sandbox.Call(menu, "Hide");
+                    item.PerformClick();
+                });
+            }
+            catch(Exception)
+            {
+                // The window closed without showing the menu: the test has failed already.
+            }
         });
         Sandbox.Call(tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
         Assert.Same(node, tree.SelectedNode);
