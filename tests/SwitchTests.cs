@@ -47,16 +47,23 @@ public class SwitchTests : IDisposable
         }
     }
 
-    [Fact]
-    public void SwitchBackToVersion1UnregistersVersion2First()
+    /// <summary>Both versions installed, version 2.0 registered by its button, and its trace cleared.</summary>
+    private MainForm SwitchedToVersion2()
     {
         sandbox.InstallVersion1();
         sandbox.InstallVersion2();
-        using(MainForm form = new MainForm())
+        MainForm form = new MainForm();
+        form.Show();
+        Sandbox.Field<Button>(form, "btnSwitchAR2").PerformClick();
+        File.Delete(Path.Combine(sandbox.Root, "trace.txt"));
+        return form;
+    }
+
+    [Fact]
+    public void SwitchBackToVersion1UnregistersVersion2First()
+    {
+        using(MainForm form = SwitchedToVersion2())
         {
-            form.Show();
-            Sandbox.Field<Button>(form, "btnSwitchAR2").PerformClick();
-            File.Delete(Path.Combine(sandbox.Root, "trace.txt"));
             Sandbox.Field<Button>(form, "btnswitch").PerformClick();
 
             Assert.Equal("DllUnregisterServer\nDllRegisterServer\n", sandbox.Trace);
@@ -69,13 +76,8 @@ public class SwitchTests : IDisposable
     [Fact]
     public void TreeMenuUnregistersAndRegistersTheDesignerOfTheClickedVersion()
     {
-        sandbox.InstallVersion1();
-        sandbox.InstallVersion2();
-        using(MainForm form = new MainForm())
+        using(MainForm form = SwitchedToVersion2())
         {
-            form.Show();
-            Sandbox.Field<Button>(form, "btnSwitchAR2").PerformClick();
-            File.Delete(Path.Combine(sandbox.Root, "trace.txt"));
             TreeView tree = Sandbox.Field<TreeView>(form, "installedTree");
 
             RightClick(tree, Sandbox.Field<TreeNode>(form, "treeNodeAr2"), Sandbox.Field<MenuItem>(form, "miUnregisterDesigner"));
