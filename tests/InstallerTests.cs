@@ -31,12 +31,12 @@ public class InstallerTests : IDisposable
     }
 
     [Fact]
-    public void ModifyVSDIRReplacesTheGuidOnTheFirstLineAndPassesOverAMissingFile()
+    public void ModifyVSDIRReplacesTheGuidOnEveryLineAndPassesOverAMissingFile()
     {
         string vsdir = Path.Combine(sandbox.Dir("items"), "ActiveReports.vsdir");
-        File.WriteAllText(vsdir, "New Report.rpx|" + Sandbox.Guid1 + "|Report\r\n");
+        File.WriteAllText(vsdir, "New Report.rpx|" + Sandbox.Guid1 + "|Report\r\nOther.rpx|" + Sandbox.Guid1 + "|Other\r\n");
         installer.ModifyVSDIR(vsdir, Sandbox.Guid1, Sandbox.Guid2);
-        Assert.Equal("New Report.rpx|" + Sandbox.Guid2 + "|Report" + Environment.NewLine, File.ReadAllText(vsdir));
+        Assert.Equal("New Report.rpx|" + Sandbox.Guid2 + "|Report\r\nOther.rpx|" + Sandbox.Guid2 + "|Other\r\n", File.ReadAllText(vsdir));
 
         string missing = Path.Combine(sandbox.Root, "missing.vsdir");
         installer.ModifyVSDIR(missing, Sandbox.Guid1, Sandbox.Guid2);

@@ -34,6 +34,8 @@ public class SwitchTests : IDisposable
     public void SwitchToVersion2RegistersItsPackageAssembliesAndTemplates()
     {
         sandbox.InstallVersion2();
+        string vsdir = ide + "../../" + Sandbox.ProjectItemFolders[1] + "/ActiveReports.vsdir";
+        File.WriteAllText(vsdir, "New Report.rpx|" + Sandbox.Guid1 + "|Report\r\nOther.rpx|" + Sandbox.Guid1 + "|Other\r\n");
         using(MainForm form = new MainForm())
         {
             form.Show();
@@ -43,6 +45,7 @@ public class SwitchTests : IDisposable
             using(RegistryKey server = Sandbox.ClassKey(sandbox.Classes["ActiveReports.Design2.dll"]))
                 Assert.EndsWith(@"ActiveReports for .NET 2.0\ActiveReports.Design2.dll", (string) server.GetValue("CodeBase"));
             AssertVsdirNames(Sandbox.Guid2);
+            Assert.Equal("New Report.rpx|" + Sandbox.Guid2 + "|Report\r\nOther.rpx|" + Sandbox.Guid2 + "|Other\r\n", File.ReadAllText(vsdir));
             Assert.Equal("ActiveReports for .NET 2.0 is currently registered to Visual Studio.", Sandbox.Field<Label>(form, "lblInstalled").Text);
         }
     }

@@ -13,7 +13,7 @@ internal partial class Module
 	{
 		// The numbers passed select which system folder is returned; the buffer must hold a full
 		// path.
-		GetSpecialFilesFolder(path, 2);
+		GetSpecialFilesFolder(path, 38);
 	}
 
 	public static unsafe void GetCommonFilesFolder(sbyte* path)
@@ -116,9 +116,9 @@ namespace ARInstallExt
 					StreamReader  sr	= new StreamReader(fileName);
 					if (sr != null)
 					{
-						string line 		= sr.ReadLine();
-						// Only the first line is read and the file is closed before rewriting, so
-						// any later lines are lost when the file is recreated.
+						string line 		= sr.ReadToEnd();
+						// The whole file is read and closed before rewriting, so every line is
+						// kept when the file is recreated.
 						sr.Close();  // we're done with our reader, close the file
 
 						if (line != null)
@@ -129,7 +129,7 @@ namespace ARInstallExt
 								StreamWriter sw	= File.CreateText(fileName);
 								if (sw != null)
 								{
-									sw.WriteLine(line);
+									sw.Write(line);
 									sw.Close();
 								}
 							}

@@ -40,16 +40,22 @@ namespace DataDynamics
             if (lib==IntPtr.Zero)
                 throw new ApplicationException(string.Format(Resources.GetString("FileNotFound","File not found {0}"),path));
 
-            // Only modules that export DllRegisterServer can register themselves; a DLL without it
-            // loads but stops here.
-            IntPtr fcnPtr=GetProcAddress(lib,"DllRegisterServer");            
-            if (fcnPtr==IntPtr.Zero)
-                throw new ApplicationException(string.Format(Resources.GetString("FunctionNotFound","Function not found {0}"),"DllRegisterServer"));
+            try
+            {
+                // Only modules that export DllRegisterServer can register themselves; a DLL without
+                // it loads but stops here.
+                IntPtr fcnPtr=GetProcAddress(lib,"DllRegisterServer");            
+                if (fcnPtr==IntPtr.Zero)
+                    throw new ApplicationException(string.Format(Resources.GetString("FunctionNotFound","Function not found {0}"),"DllRegisterServer"));
 
-            // fcnPtr points into the loaded module, so the entry point must run before FreeLibrary
-            // unloads it.
-            Wrapper.SomeMethod(fcnPtr);
-            FreeLibrary(lib);
+                // fcnPtr points into the loaded module, so the entry point must run before
+                // FreeLibrary unloads it.
+                Wrapper.SomeMethod(fcnPtr);
+            }
+            finally
+            {
+                FreeLibrary(lib);
+            }
         }
 
         /// <summary>
@@ -62,13 +68,19 @@ namespace DataDynamics
             if (lib==IntPtr.Zero)
                 throw new ApplicationException(string.Format(Resources.GetString("FileNotFound","File not found {0}"),path));
 
-            IntPtr fcnPtr=GetProcAddress(lib,"DllUnregisterServer");
+            try
+            {
+                IntPtr fcnPtr=GetProcAddress(lib,"DllUnregisterServer");
 
-            if (fcnPtr==IntPtr.Zero)
-                throw new ApplicationException(string.Format(Resources.GetString("FunctionNotFound","Function not found {0}"),"DllUnregisterServer"));
+                if (fcnPtr==IntPtr.Zero)
+                    throw new ApplicationException(string.Format(Resources.GetString("FunctionNotFound","Function not found {0}"),"DllUnregisterServer"));
 
-            Wrapper.SomeMethod(fcnPtr);
-            FreeLibrary(lib);
+                Wrapper.SomeMethod(fcnPtr);
+            }
+            finally
+            {
+                FreeLibrary(lib);
+            }
         }
     }
 }

@@ -383,6 +383,7 @@ namespace DataDynamics.ActiveReports
 			if(ofd.ShowDialog(this) == DialogResult.OK)
 			{
 				listViewSolutions.Items.Add(ofd.FileName);
+				this.bnOK.Enabled = true;
 			}
 		}
 
@@ -433,6 +434,7 @@ namespace DataDynamics.ActiveReports
 					if(fileName.EndsWith(".sln"))
 						this.listViewSolutions.Items.Add(fileName);
 				}
+				this.bnOK.Enabled = this.listViewSolutions.Items.Count > 0;
 				e.Effect = DragDropEffects.Copy;
 			}
 		}

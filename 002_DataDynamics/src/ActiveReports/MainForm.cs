@@ -176,8 +176,8 @@ namespace DataDynamics.ActiveReports
             TreeNode nodeTemp = treeNodeAr1.Nodes.Add("Menu Items");
             nodeTemp.SelectedImageIndex = nodeTemp.ImageIndex = (int) TreeIcons.MenuItems;
 
-            // Menu entries are looked for under Common Files first and under Program Files only
-            // when the first folder is missing.
+            // Menu entries are looked for in the all-users Programs folder of the Start menu first
+            // and in the user's only when the first folder is missing.
             bool installed = CheckMenuItems(commonFilesFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
             if(installed == false)
             {
@@ -321,6 +321,8 @@ namespace DataDynamics.ActiveReports
 
         private void CheckRegisteredPackage()
         {
+            lblInstalled.Text = string.Empty;
+
             #region AR 1
 
             ar1DesignerRegistered = false;
@@ -342,8 +344,7 @@ namespace DataDynamics.ActiveReports
                 }
                 // The label is set only when three things agree: the package key exists, both
                 // .vsdir files name this package, and the editor's "Package" value equals this
-                // package guid. When none of this holds for either version, the label keeps its
-                // earlier text.
+                // package guid. When none of this holds for either version, the label stays empty.
                 if(packageKey != null && ar1VSDirIsSet == true && packageGuidArnet1.CompareTo(packageGuid) == 0)
                 {
                     lblInstalled.Text = "ActiveReports for .NET 1.0 is currently registered to Visual Studio."; 
@@ -807,6 +808,7 @@ namespace DataDynamics.ActiveReports
                     // branch as missing.
                     CheckRegistryLocalMachine(path + "\\" + regKeyNames[i], regNamedKey);
                 }
+                registryPackageSubKey.Close();
             }
             catch(Exception ex)
             {
@@ -854,6 +856,7 @@ namespace DataDynamics.ActiveReports
                     regNamedKey.SelectedImageIndex = (int) TreeIcons.DirectoryOpen;
                     CheckRegistryCurrentUser(path + "\\" + regKeyNames[i], regNamedKey);
                 }
+                registryPackageSubKey.Close();
             }
             catch(Exception ex)
             {
@@ -926,6 +929,7 @@ namespace DataDynamics.ActiveReports
                 }
                 catch(Exception ex)
                 {
+                    MessageBox.Show(this, ex.Message, this.Text);
                 }
             }
         }
@@ -1379,14 +1383,13 @@ namespace DataDynamics.ActiveReports
                     newReporter.Close();
                 }
                 StreamReader sr = new StreamReader(path);
-                string content = sr.ReadLine();
+                string content = sr.ReadToEnd();
                 sr.Close();
-                // Only the first line of the .vsdir is read, and the guid is swapped on it.
-                // File.CreateText truncates the file, so after this write the file holds just that
-                // one line.
+                // The whole .vsdir is read, and the guid is swapped on every line. File.CreateText
+                // truncates the file, so the changed text is written back whole.
                 content = content.Replace(oldGuid, newGuid);
                 StreamWriter sw = File.CreateText(path);
-                sw.WriteLine(content);
+                sw.Write(content);
                 sw.Close();
             }
             catch(Exception exc)
