@@ -22,7 +22,7 @@ namespace DataDynamics
         /// </summary>
         [DllImport("Kernel32.dll", SetLastError = true)]
         [SuppressUnmanagedCodeSecurity]
-        private static extern IntPtr GetProcAddress(IntPtr library, string activeX);
+        private static extern IntPtr GetProcAddress(IntPtr library, string procName);
        
         /// <summary>
         /// FreeLibrary KERNEL32
@@ -30,7 +30,7 @@ namespace DataDynamics
         [DllImport("Kernel32.dll", SetLastError = true)]
         [SuppressUnmanagedCodeSecurity]
         [return : MarshalAs(UnmanagedType.Bool)]
-        private static extern bool FreeLibrary(IntPtr activeX);
+        private static extern bool FreeLibrary(IntPtr library);
 
         internal static void Register(string path)
         {
@@ -50,7 +50,7 @@ namespace DataDynamics
 
                 // fcnPtr points into the loaded module, so the entry point must run before
                 // FreeLibrary unloads it.
-                Wrapper.SomeMethod(fcnPtr);
+                Wrapper.CallEntryPoint(fcnPtr);
             }
             finally
             {
@@ -75,7 +75,7 @@ namespace DataDynamics
                 if (fcnPtr==IntPtr.Zero)
                     throw new ApplicationException(string.Format(Resources.GetString("FunctionNotFound","Function not found {0}"),"DllUnregisterServer"));
 
-                Wrapper.SomeMethod(fcnPtr);
+                Wrapper.CallEntryPoint(fcnPtr);
             }
             finally
             {

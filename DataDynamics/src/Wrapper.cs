@@ -12,7 +12,7 @@ namespace DataDynamics
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int EntryPoint();
 
-        internal static int SomeMethod(IntPtr fcnPtr)
+        internal static int CallEntryPoint(IntPtr fcnPtr)
         {
             EntryPoint entryPoint = (EntryPoint) Marshal.GetDelegateForFunctionPointer(fcnPtr, typeof(EntryPoint));
             return entryPoint();
