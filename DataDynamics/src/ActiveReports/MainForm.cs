@@ -42,8 +42,8 @@ namespace DataDynamics.ActiveReports
         private bool ar2VSDirIsSet = false;
 
         private string commonProgramFiles;
-        private string commonFilesFolder;
         private string commonProgramsFolder;
+        private string programsFolder;
 
         private string installedPackageProductName;
         private System.Windows.Forms.MenuItem menuItem1;
@@ -170,18 +170,18 @@ namespace DataDynamics.ActiveReports
                 treeNodeAr2.Nodes.Remove(assembliesNode);
             }
 
-            commonFilesFolder = ShellFolder.GetCommonFilesFolder();
-            commonProgramsFolder = ShellFolder.GetProgramFilesFolder();
+            commonProgramsFolder = ShellFolder.GetCommonProgramsFolder();
+            programsFolder = ShellFolder.GetProgramsFolder();
 
             TreeNode nodeTemp = treeNodeAr1.Nodes.Add("Menu Items");
             nodeTemp.SelectedImageIndex = nodeTemp.ImageIndex = (int) TreeIcons.MenuItems;
 
             // Menu entries are looked for in the all-users Programs folder of the Start menu first
             // and in the user's only when the first folder is missing.
-            bool installed = CheckMenuItems(commonFilesFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
+            bool installed = CheckMenuItems(commonProgramsFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
             if(installed == false)
             {
-                installed = CheckMenuItems(commonProgramsFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
+                installed = CheckMenuItems(programsFolder + @"\Data Dynamics\ActiveReports for .NET", nodeTemp);
                 if(installed == false)
                 {
                     treeNodeAr1.Nodes.Remove(nodeTemp);
@@ -192,10 +192,10 @@ namespace DataDynamics.ActiveReports
             nodeTemp = treeNodeAr2.Nodes.Add("Menu Items");
             nodeTemp.SelectedImageIndex = nodeTemp.ImageIndex = (int) TreeIcons.MenuItems;
 
-            installed = CheckMenuItems(commonFilesFolder + @"\Data Dynamics\ActiveReports for .NET 2.0", nodeTemp);
+            installed = CheckMenuItems(commonProgramsFolder + @"\Data Dynamics\ActiveReports for .NET 2.0", nodeTemp);
             if(installed == false)
             {
-                installed = CheckMenuItems(commonProgramsFolder + @"\Data Dynamics\ActiveReports for .NET 2.0", nodeTemp);
+                installed = CheckMenuItems(programsFolder + @"\Data Dynamics\ActiveReports for .NET 2.0", nodeTemp);
                 if(installed == false)
                 {
                     treeNodeAr2.Nodes.Remove(nodeTemp);

@@ -43,11 +43,11 @@ namespace DataDynamics.ActiveReports
             }                
             return specialAppFolder;
         }        
-        public static string GetProgramFilesFolder()
+        public static string GetProgramsFolder()
         {
             return ShellFolder.GetSpecialFilesFolder((int)CSIDL.PROGRAMS);
         }
-        public static string GetCommonFilesFolder()
+        public static string GetCommonProgramsFolder()
         {
             return ShellFolder.GetSpecialFilesFolder((int)CSIDL.COMMON_PROGRAMS);
         }
