@@ -773,12 +773,12 @@ namespace DataDynamics.ActiveReports
                 string[] packageValueNames = registryPackageSubKey.GetValueNames();
 
                 int j = packageValueNames.Length;
-                object valName;
+                object value;
                 TreeNode tn;
                 TreeNode childTN;
                 for(int i = 0; i < j; i++)
                 {
-                    valName = registryPackageSubKey.GetValue(packageValueNames[i]);
+                    value = registryPackageSubKey.GetValue(packageValueNames[i]);
                     // The empty value name is the key's default value, so it is shown as
                     // "(Default)".
                     if(packageValueNames[i] == string.Empty)
@@ -791,7 +791,7 @@ namespace DataDynamics.ActiveReports
                     }
                     tn.ImageIndex = (int) TreeIcons.Directory;
                     tn.SelectedImageIndex = (int) TreeIcons.DirectoryOpen;
-                    childTN = tn.Nodes.Add(valName.ToString());
+                    childTN = tn.Nodes.Add(value.ToString());
                     childTN.ImageIndex = (int) TreeIcons.Directory;
                     childTN.SelectedImageIndex = (int) TreeIcons.DirectoryOpen;
                 }
@@ -825,12 +825,12 @@ namespace DataDynamics.ActiveReports
                 string[] packageValueNames = registryPackageSubKey.GetValueNames();
 
                 int j = packageValueNames.Length;
-                object valName;
+                object value;
                 TreeNode tn;
                 TreeNode childTN;
                 for(int i = 0; i < j; i++)
                 {
-                    valName = registryPackageSubKey.GetValue(packageValueNames[i]);
+                    value = registryPackageSubKey.GetValue(packageValueNames[i]);
                     if(packageValueNames[i] == string.Empty)
                     {
                         tn = node.Nodes.Add("(Default)");
@@ -841,7 +841,7 @@ namespace DataDynamics.ActiveReports
                     }
                     tn.ImageIndex = (int) TreeIcons.Directory;
                     tn.SelectedImageIndex = (int) TreeIcons.DirectoryOpen;
-                    childTN = tn.Nodes.Add(valName.ToString());
+                    childTN = tn.Nodes.Add(value.ToString());
                     childTN.ImageIndex = (int) TreeIcons.Directory;
                     childTN.SelectedImageIndex = (int) TreeIcons.DirectoryOpen;
                 }
@@ -1120,8 +1120,8 @@ namespace DataDynamics.ActiveReports
                         {
                             // Only VB and C# projects are converted. Projects of any other Kind
                             // are skipped unchanged.
-                            case "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}": //VBProject
-                            case "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}": //CSharpProject
+                            case "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}": //CSharpProject
+                            case "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}": //VBProject
                                 ArrayList refsForRemove = new ArrayList();
                                 ArrayList refsForAdd = new ArrayList();
                                 prj = project.Object as VSProject;
@@ -1194,7 +1194,7 @@ namespace DataDynamics.ActiveReports
                                 for(k = 0; k < j; k++)
                                 {
                                     refName = refsForAdd[k] as string;
-                                    refForRemove = refs.Add(refName);
+                                    refs.Add(refName);
                                 }
                                 break;
                             default:
@@ -1280,10 +1280,10 @@ namespace DataDynamics.ActiveReports
             // OpenSubKey returns null when the hive is absent, and the next line then throws
             // outside any try. CheckRegisteredPackage catches this through its own try.
             RegistryKey regHVSKey = Registry.LocalMachine.OpenSubKey(regKeyPath);
-            string localAppDataPath = regHVSKey.GetValue(installDir) as string;
+            string ideFolder = regHVSKey.GetValue(installDir) as string;
 
             int ind;
-            string localProjectItems = localAppDataPath + vbLocalProjectItems + ARVSDir;
+            string localProjectItems = ideFolder + vbLocalProjectItems + ARVSDir;
 
             string content;
             try
@@ -1308,7 +1308,7 @@ namespace DataDynamics.ActiveReports
             }
             try
             {
-                localProjectItems = localAppDataPath + csharpLocalProjectItems + ARVSDir;
+                localProjectItems = ideFolder + csharpLocalProjectItems + ARVSDir;
                 StreamReader sr =  new StreamReader(localProjectItems);
                 content = sr.ReadLine();
                 sr.Close();
@@ -1332,28 +1332,28 @@ namespace DataDynamics.ActiveReports
         private void ModifyActiveReportsVSDIR(string regKeyPath, string oldGuid, string newGuid)
         {
             RegistryKey regHVSKey = Registry.LocalMachine.OpenSubKey(regKeyPath);
-            string localAppDataPath = regHVSKey.GetValue(installDir) as string;
+            string ideFolder = regHVSKey.GetValue(installDir) as string;
 
             //patch for VB.NET
-            string localProjectItems = localAppDataPath + vbLocalProjectItems + ARVSDir;
-            string webProjectItems = localAppDataPath + vbLocalProjectItems + "New Report.rpx";
-            ModifyVDIR(localProjectItems, oldGuid, newGuid, webProjectItems);
+            string vsdirPath = ideFolder + vbLocalProjectItems + ARVSDir;
+            string localTemplate = ideFolder + vbLocalProjectItems + "New Report.rpx";
+            ModifyVSDIR(vsdirPath, oldGuid, newGuid, localTemplate);
 
-            localProjectItems = localAppDataPath + vbWebProjectItems + ARVSDir;
-            string localTemplates = localAppDataPath + vbWebProjectItems + "New Report.rpx";
-            ModifyVDIR(localProjectItems, oldGuid, newGuid, localTemplates);
+            vsdirPath = ideFolder + vbWebProjectItems + ARVSDir;
+            string webTemplate = ideFolder + vbWebProjectItems + "New Report.rpx";
+            ModifyVSDIR(vsdirPath, oldGuid, newGuid, webTemplate);
 
             //patch for C#
-            localProjectItems = localAppDataPath + csharpLocalProjectItems + ARVSDir;
-            webProjectItems = localAppDataPath + csharpLocalProjectItems + "New Report.rpx";
-            ModifyVDIR(localProjectItems, oldGuid, newGuid, webProjectItems);
+            vsdirPath = ideFolder + csharpLocalProjectItems + ARVSDir;
+            localTemplate = ideFolder + csharpLocalProjectItems + "New Report.rpx";
+            ModifyVSDIR(vsdirPath, oldGuid, newGuid, localTemplate);
 
-            localProjectItems = localAppDataPath + csharpWebProjectItems + ARVSDir;
-            localTemplates = localAppDataPath + csharpWebProjectItems + "New Report.rpx";
-            ModifyVDIR(localProjectItems, oldGuid, newGuid, localTemplates);
+            vsdirPath = ideFolder + csharpWebProjectItems + ARVSDir;
+            webTemplate = ideFolder + csharpWebProjectItems + "New Report.rpx";
+            ModifyVSDIR(vsdirPath, oldGuid, newGuid, webTemplate);
         }
 
-        private void ModifyVDIR(string path, string oldGuid, string newGuid, string newReport)
+        private void ModifyVSDIR(string path, string oldGuid, string newGuid, string newReport)
         {
             try
             {
@@ -1398,11 +1398,11 @@ namespace DataDynamics.ActiveReports
             }
         }
 
-        private string FindEditorPackageGuidARNet1(string visualStudioKey)
+        private string FindEditorPackageGuidARNet1(string regKeyPath)
         {
             // The editor key's "Package" value names the package that owns the editor. It is
             // compared against the known package guids.
-            RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(visualStudioKey + @"Editors\" + editorGuidARNet1);
+            RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(regKeyPath + @"Editors\" + editorGuidARNet1);
             if(parentKey == null)
             {
                 return string.Empty;
@@ -1410,9 +1410,9 @@ namespace DataDynamics.ActiveReports
             return parentKey.GetValue("Package") as string;
         }
 
-        private string FindEditorPackageGuidARNet2(string visualStudioKey)
+        private string FindEditorPackageGuidARNet2(string regKeyPath)
         {
-            RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(visualStudioKey + @"Editors\" + editorGuidARNet2);
+            RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(regKeyPath + @"Editors\" + editorGuidARNet2);
             if(parentKey == null)
             {
                 return string.Empty;
