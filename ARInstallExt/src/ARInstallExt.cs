@@ -116,20 +116,20 @@ namespace ARInstallExt
 					StreamReader  sr	= new StreamReader(fileName);
 					if (sr != null)
 					{
-						string line 		= sr.ReadToEnd();
+						string content 		= sr.ReadToEnd();
 						// The whole file is read and closed before rewriting, so every line is
 						// kept when the file is recreated.
 						sr.Close();  // we're done with our reader, close the file
 
-						if (line != null)
+						if (content != null)
 						{
-							line = line.Replace(oldGuid, newGuid);
-							if (line != null)
+							content = content.Replace(oldGuid, newGuid);
+							if (content != null)
 							{
 								StreamWriter sw	= File.CreateText(fileName);
 								if (sw != null)
 								{
-									sw.Write(line);
+									sw.Write(content);
 									sw.Close();
 								}
 							}

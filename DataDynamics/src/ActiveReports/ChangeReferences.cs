@@ -405,19 +405,14 @@ namespace DataDynamics.ActiveReports
 				ListViewItem item = this.listViewSolutions.GetItemAt(e.X, e.Y);
 				if(item != null)
 				{
-					Point point = new Point();
-					point.X = e.X;
-					point.Y = e.Y;
 					item.Selected = true;
-					// MenuItems[1] is miRemoveSolution, set by Index = 1 in InitializeComponent,
-					// so reordering the menu changes which item this toggles.
-					this.lvSolutionsContextMenu.MenuItems[1].Enabled = true;
+					this.miRemoveSolution.Enabled = true;
 				}
 				else
 				{
 					// A right-click on empty space leaves nothing to remove, so Remove is greyed
 					// out.
-					this.lvSolutionsContextMenu.MenuItems[1].Enabled = false;
+					this.miRemoveSolution.Enabled = false;
 				}
 			}
 		}
