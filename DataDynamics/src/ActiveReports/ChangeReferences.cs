@@ -1,7 +1,6 @@
 #region Using directives
 
 using System;
-using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
